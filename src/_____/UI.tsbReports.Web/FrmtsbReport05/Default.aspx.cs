@@ -1,0 +1,233 @@
+using ExcelHelper;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using ShareFunc;
+using Core.BaseForm;
+using System.Web.Configuration;
+using DB.tsbReports.DAT;
+using ToolsFun;
+
+
+namespace UI.tsbReports.Web.FrmtsbReport05
+{
+    public partial class Default : basePage 
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                ddlSeasonType.Items.Clear();
+                BindDataFunc.BindSeasonDDL(ddlSeasonType);
+
+                    SetTsbIsAudit("");
+            }
+              
+        }
+
+        protected void btnExport_Click(object sender, EventArgs e)
+        {
+            int season = DBConvert.ToInt(ddlSeasonType.SelectedItem.Value, 0);
+            string AuditType = ddltsbIsAudit.SelectedValue;
+            int startM = 0;
+            int endM = 0;
+            int defstartM = 1;
+            int defM = 3;
+            switch (season)
+            {
+                case 1:
+                    startM = defstartM;
+                    break;
+                default:
+                    startM = defstartM + (season - 1) * defM;
+                    break;
+            }
+            endM = startM + 2;
+
+            tsbReport05 db = new tsbReport05();
+            DataTable dt = db.SelectData(DefYear, startM, endM,AuditType);
+
+
+            DataTable Final_dt = new DataTable();
+
+            string strRptFlag = "tsbReport05";
+            DataColumn ColumnSeason = new DataColumn();
+            ColumnSeason.ColumnName = "季別";
+            if (dt.Rows.Count > 0)
+            {
+
+                Final_dt = Export_Report_Data(dt);
+                Final_dt.Columns.Add(ColumnSeason);
+                Final_dt.Rows[0]["季別"] = "中華民國" + DefYear.ToString() + "年第" + season.ToString() + "季";
+            }
+            else
+            {
+                Final_dt.Columns.Add(ColumnSeason);
+                DataRow noneDr = Final_dt.NewRow();
+                Final_dt.Rows.Add(noneDr);
+                Final_dt.Rows[0]["季別"] = "中華民國" + DefYear.ToString() + "年第" + season.ToString() + "季";
+            }
+
+            Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
+            ShowExcelObj.ShowExcel(Final_dt, strRptFlag + ".xls");
+
+        }
+
+        /// <summary>
+        /// 資料處理 (匯出用)
+        /// </summary>
+        /// <param name="Data">原始資料</param>
+        /// <returns></returns>
+        private DataTable Export_Report_Data(DataTable Data)
+        {
+            DataTable Result = new DataTable();
+            List<string> Column_Name = new List<string> { "編號", "受補助單位", "補助日期", "本季金額", "核准日期",  "累計金額", "補助事項或支出用途" , "列支科目名稱","傳票號碼","縣市別"
+            };
+
+            //欄位初始化
+            for (int i = 0; i <= Column_Name.Count - 1; i++)
+            {
+                DataColumn newColumn = new DataColumn();
+                newColumn.ColumnName = Column_Name[i];
+                Result.Columns.Add(newColumn);
+            }
+
+            List<string> money_list = new List<string>();
+            money_list.Add("本季金額");
+            money_list.Add("累計金額");
+
+            ReportFun fun = new ReportFun();
+            //---宣告---
+            string chk_name = "";
+            List<double> init_money = fun.Init_Data(money_list);
+            List<double> city_total = fun.Init_Data(money_list);
+            int list = -1;
+            int test_list = 0;
+            Dictionary<int, List<double>> temp = new Dictionary<int, List<double>>();
+            //-----
+
+            for (int i = 0; i <= Data.Rows.Count - 1; i++)
+            {
+
+                if (chk_name == "" || chk_name != Data.Rows[i]["受補助單位類別"].ToString())
+                {
+                    DataRow nullRow = Result.NewRow();
+                    chk_name = Data.Rows[i]["受補助單位類別"].ToString();
+                    nullRow["受補助單位"] = GetChineseNumber(Data.Rows[i]["受補助單位類別代碼"].ToString()) + "、" + Data.Rows[i]["受補助單位類別"].ToString();
+                    Result.Rows.Add(nullRow);
+
+                    list++;
+                    temp.Add(list, init_money);
+
+                    if (temp.ContainsKey(test_list))
+                    {
+                        temp[test_list] = fun.Update_Data(init_money);
+                    }
+
+                    test_list = list;
+                    init_money = fun.Reset_Data(init_money);
+
+                }
+
+                DataRow dr = Result.NewRow();
+                dr["編號"] = (i + 1).ToString();
+                dr["受補助單位"] = Data.Rows[i]["受補助單位"].ToString();
+                dr["補助日期"] = Convert_Date(Data.Rows[i]["補助日期"].ToString());
+                dr["本季金額"] = Data.Rows[i]["本季金額"].ToString();
+                dr["核准日期"] = Convert_Date(Data.Rows[i]["核准日期"].ToString());
+                dr["累計金額"] = Data.Rows[i]["累計金額"].ToString();
+                dr["補助事項或支出用途"] = Data.Rows[i]["補助事項或支出用途"].ToString();
+                dr["列支科目名稱"] = Data.Rows[i]["列支科目名稱"].ToString();
+                dr["傳票號碼"] = Data.Rows[i]["傳票號碼"].ToString();
+                dr["縣市別"] = Data.Rows[i]["縣市別"].ToString();
+                list++;
+                Result.Rows.Add(dr);
+
+                List<string> new_data = new List<string>();
+                new_data.Add(Data.Rows[i]["本季金額"].ToString());
+                new_data.Add(Data.Rows[i]["累計金額"].ToString());
+
+                init_money = fun.Sum_Data(init_money, new_data);
+
+                //總計
+                city_total = fun.Sum_Data(city_total, new_data);
+
+            }
+
+            if (temp.Keys.Count > 0)
+            {
+                temp[test_list] = init_money;
+            }
+
+            Result = Updata_AllData(Result, temp);
+
+            //合計
+            DataRow SumRow = Result.NewRow();
+            SumRow["受補助單位"] = "合計";
+            SumRow["本季金額"] = city_total[0];
+            SumRow["累計金額"] = city_total[1];
+            Result.Rows.Add(SumRow);
+
+            return Result;
+        }
+
+        private string Convert_Date(string db_date)
+        {
+            string Result = "";
+            if (!string.IsNullOrEmpty(db_date))
+            {
+                string[] date = db_date.Split(new char[] { '/' });
+                Result = (StrFun.atoi(date[0])-1911).ToString() +date[1] + date[2] + "" ;
+            }
+            else
+            {
+                Result = "";
+            }
+
+            return Result;
+        }
+
+        /// <summary>
+        /// 塞入總計資料到dt
+        /// </summary>
+        /// <param name="dt"></param>
+        /// <param name="Data"></param>
+        /// <returns></returns>
+        private DataTable Updata_AllData(DataTable dt, Dictionary<int, List<double>> Data)
+        {
+            DataTable temp_dt = dt;
+
+            foreach (var item in Data)
+            {
+                temp_dt.Rows[item.Key]["本季金額"] = item.Value[0];
+                temp_dt.Rows[item.Key]["累計金額"] =  item.Value[1];
+            }
+
+            return temp_dt;
+        }
+
+        private string GetChineseNumber(string number)
+        {
+            string number_result = "";
+
+            string[] chineseNum = new string[] { "零", "一", "二", "三", "四", "五", "六", "七", "八", "九" };
+            switch (number)
+            {
+                case "A1":
+                    number_result = "A";
+                    break;
+                case "B1":
+                    number_result = "B";
+                    break;
+                default:
+                    number_result = chineseNum[DBConvert.ToInt(number, 0)];
+                    break;
+            }
+
+            return number_result;
+        }
+    }
+}

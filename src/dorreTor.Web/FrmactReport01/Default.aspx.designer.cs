@@ -1,0 +1,21 @@
+namespace UI.dorreTor.Web.FrmactReport01
+{
+    public partial class Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.Panel pnlSearch;
+
+        protected global::System.Web.UI.WebControls.TextBox txtacmWordNum;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlType;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlplnPlanCode;
+
+        protected global::System.Web.UI.WebControls.Button btnExport;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdfDownloadToken;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdfMenuID;
+    }
+}
