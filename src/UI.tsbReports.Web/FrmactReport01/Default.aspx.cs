@@ -10,6 +10,7 @@ using ToolsFun;
 using ShareTable.DAO;
 using ShareFunc;
 using System.Collections.Generic;
+using UI.tsbReports.Web;
 
 namespace UI.dorreTor.Web.FrmactReport01
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DB.tsbReports.DAT;
 using MyLibrary;
 using ToolsFun;
-using DB.tsbReports.DAT.Models;
 namespace UI.tsbReports.Web
 {
     public class ReportFun
