@@ -363,12 +363,12 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                     Tmp_Row["補捐獎助計畫名稱"] = "合計";
                     Excel_Data.Rows.Add(Tmp_Row);
                     Index++;
-                    Need_Update_Index_T = Index;
                     T_Group_Sum_Money.Add(Index, Sp_Sum);
                     if (T_Group_Sum_Money.ContainsKey(Need_Update_Index_T))
                     {
                         T_Group_Sum_Money[Need_Update_Index_T] = Fun.Update_Data(Sp_Sum);
                     }
+                    Need_Update_Index_T = Index;
                     Sp_Sum = Fun.Reset_Data(Sp_Sum);
                     Name = "";
                 }
@@ -506,6 +506,10 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             {
                 //資料的回寫修正
                 T_Group_Sum_Money[Need_Update_Index_T] = Sp_Sum;
+            }
+            if (S_Group_Sum_Money.Keys.Count > 0)
+            {
+                S_Group_Sum_Money[Need_Update_Index_S] = Sub_Sum;
             }
             //修改大中類的資料表
             Excel_Data = Updata_AllData(Excel_Data, T_Group_Sum_Money);

@@ -28,6 +28,18 @@ namespace UI.tsbReports.Web.FrmtsbReport05
               
         }
 
+        /// <summary>
+        /// 是否審核下拉選單：空白、是(1)、否(0)，並選取 value
+        /// </summary>
+        private void SetTsbIsAudit(string value)
+        {
+            ddltsbIsAudit.Items.Clear();
+            ddltsbIsAudit.Items.Add(new ListItem(".....", ""));
+            ddltsbIsAudit.Items.Add(new ListItem("是", "1"));
+            ddltsbIsAudit.Items.Add(new ListItem("否", "0"));
+            ddltsbIsAudit.SelectedValue = value;
+        }
+
         protected void btnExport_Click(object sender, EventArgs e)
         {
             int season = DBConvert.ToInt(ddlSeasonType.SelectedItem.Value, 0);
