@@ -14,7 +14,7 @@ pg_ctlcluster 15 main start 2>/dev/null || true
 for i in $(seq 1 30); do pg_isready -h 127.0.0.1 -q && break; sleep 1; done
 psql_admin() { su postgres -c "psql -qtAX -c \"$1\""; }
 [ "$(psql_admin "select 1 from pg_roles where rolname = 'tsb'")" = 1 ] || psql_admin "create role tsb login password 'tsb'"
-if [ "${RESET_DB:-0}" = 1 ]; then psql_admin "drop database if exists tsbreports"; fi
+if [ "${RESET_DB:-0}" = 1 ]; then psql_admin "drop database if exists tsbreports with (force)"; fi
 if [ "$(psql_admin "select 1 from pg_database where datname = 'tsbreports'")" != 1 ]; then
   psql_admin "create database tsbreports owner tsb encoding 'UTF8' template template0"
   PGPASSWORD=tsb psql -q -h 127.0.0.1 -U tsb -d tsbreports -v ON_ERROR_STOP=1 -f "$WEB/App_Data/schema.sql"
