@@ -43,9 +43,9 @@ namespace UI.tsbReports.Tests
             DataTable plan01 = report02.SelectData(Search("tsbPlanCode", "01"), Y, AD + "/01/01", AD + "/12/31", "", "1");
             Assert.Equal(new[] { "S115001", "S115002" }, Column(plan01, "動支編號"));
             Assert.Equal(new[] { "150000", "0" }, Column(plan01, "已撥數"));
-            Assert.Equal(3, report02.SelectData(Search("tsbOutlayCode", "04"), Y, AD + "/01/01", AD + "/12/31", "", "3").Rows.Count);
+            Assert.Equal(4, report02.SelectData(Search("tsbOutlayCode", "04"), Y, AD + "/01/01", AD + "/12/31", "", "3").Rows.Count);
             Assert.Equal(new[] { "S115002" }, Column(report02.SelectData(Search("tsbIsAudit", "0"), Y, AD + "/01/01", AD + "/12/31", "", "3"), "動支編號"));
-            Assert.Equal(new[] { "01", "01", "02" }, Column(report02.SelectData(Search(), Y, AD + "/01/01", AD + "/12/31", "", "3"), "SubCatCode"));
+            Assert.Equal(new[] { "02", "01", "01", "02" }, Column(report02.SelectData(Search(), Y, AD + "/01/01", AD + "/12/31", "", "3"), "SubCatCode"));
         }
 
         [Fact]

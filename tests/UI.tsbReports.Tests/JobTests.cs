@@ -91,9 +91,11 @@ namespace UI.tsbReports.Tests
         {
             SitePage page = SitePage.Open("FrmtsbReport02").Post("btnExport", "txtEndDate", Y + "/12/31", "ddlMoneyType", "2");
             List<string[]> rows = page.Sheet();
-            Assert.Equal(new[] { "1200000", "380000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, rows[1], c)));
+            //前一年度的保留款在前，每個年度合計與科目小計各自加總
+            Assert.Equal(new[] { "100000", "40000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, Row(rows, "SubCatName", (Y - 1) + "年度"), c)));
+            Assert.Equal(new[] { "1200000", "380000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, Row(rows, "SubCatName", Y + "年度"), c)));
             Assert.Equal("300000", Cell(rows, Row(rows, "SubCatName", "國民健康業務"), "已撥數"));
-            Assert.Equal(new[] { "200000", "80000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, Row(rows, "SubCatName", "菸害防制"), c)));
+            Assert.Equal(new[] { "200000", "80000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, rows.Last(r => Cell(rows, r, "SubCatName") == "菸害防制"), c)));
             string[] unit = Row(rows, "動支編號", "S115001");
             Assert.Equal("註1", Cell(rows, unit, "備註"));
             Assert.Equal(AD + "/05/20", Cell(rows, unit, "日期"));
