@@ -14,9 +14,7 @@ namespace DB.tsbReports.DAT
         /// 案件及其計畫、用途別、組室與期間內傳票的 from 子句；moneyType 為 1 暫付、2 實支，其他值不分
         /// </summary>
         protected const string CaseFrom = @"
-from tsbCase c
-join codPlanCode p2 on p2.codCodeVer = c.tsbYear and p2.plnPlanCode = c.tsbPlanCode
-join codPlanCode p1 on p1.codCodeVer = c.tsbYear and p1.plnLevel = 1 and c.tsbPlanCode like p1.plnPlanCode || '%'
+from tsbCase c" + tsbPeriodReport.PlanJoins + @"
 left join codOutlayCode o on o.codCodeVer = c.tsbYear and o.outOutlayCode = c.tsbOutlayCode
 left join codDepart d on d.depUnitNo = c.tsbBgtUnitNo
 cross join lateral (

@@ -10,13 +10,18 @@ namespace DB.tsbReports.DAT
     public static class tsbPeriodReport
     {
         /// <summary>
+        /// 案件 c 的分支計畫 p2 與所屬科目 p1 (第 1 層，分支計畫代碼以其代碼開頭)
+        /// </summary>
+        public const string PlanJoins = @"
+join codPlanCode p2 on p2.codCodeVer = c.tsbYear and p2.plnPlanCode = c.tsbPlanCode
+join codPlanCode p1 on p1.codCodeVer = c.tsbYear and p1.plnLevel = 1 and c.tsbPlanCode like p1.plnPlanCode || '%'";
+
+        /// <summary>
         /// 案件 c、分支計畫 p2、科目 p1、受款人類別 r、縣市 t，以及該年度傳票 v：
         /// v.amount 為 @startMonth～@endMonth 的撥款，v.total 為 1 月到 @endMonth 的累計，v.firstDate、v.vounos 為區間內的第一筆日期與傳票號碼
         /// </summary>
         private const string From = @"
-from tsbCase c
-join codPlanCode p2 on p2.codCodeVer = c.tsbYear and p2.plnPlanCode = c.tsbPlanCode
-join codPlanCode p1 on p1.codCodeVer = c.tsbYear and p1.plnLevel = 1 and c.tsbPlanCode like p1.plnPlanCode || '%'
+from tsbCase c" + PlanJoins + @"
 left join tsbPayeeRole r on r.tsbPayeeRoleNo = c.tsbPayeeRoleNo
 left join tsbCity t on t.tsbCityName = c.tsbCityName
 cross join lateral (
