@@ -41,11 +41,11 @@ namespace UI.tsbReports.Tests
 
             tsbReport02 report02 = new tsbReport02();
             DataTable plan01 = report02.SelectData(Search("tsbPlanCode", "01"), Y, AD + "/01/01", AD + "/12/31", "", "1");
-            Assert.Equal(new[] { "S115001", "S115002" }, Column(plan01, "動支編號"));
-            Assert.Equal(new[] { "150000", "0" }, Column(plan01, "已撥數"));
+            Assert.Equal(new[] { "S114001", "S115001", "S115002" }, Column(plan01, "動支編號"));
+            Assert.Equal(new[] { "0", "150000", "0" }, Column(plan01, "已撥數"));
             Assert.Equal(4, report02.SelectData(Search("tsbOutlayCode", "04"), Y, AD + "/01/01", AD + "/12/31", "", "3").Rows.Count);
             Assert.Equal(new[] { "S115002" }, Column(report02.SelectData(Search("tsbIsAudit", "0"), Y, AD + "/01/01", AD + "/12/31", "", "3"), "動支編號"));
-            Assert.Equal(new[] { "02", "01", "01", "02" }, Column(report02.SelectData(Search(), Y, AD + "/01/01", AD + "/12/31", "", "3"), "SubCatCode"));
+            Assert.Equal(new[] { "S114001", "S115001", "S115002", "S115003" }, Column(report02.SelectData(Search(), Y, AD + "/01/01", AD + "/12/31", "", "3"), "動支編號"));
         }
 
         [Fact]

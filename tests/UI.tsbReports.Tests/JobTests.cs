@@ -52,6 +52,9 @@ namespace UI.tsbReports.Tests
             Assert.Equal(new[] { (Y - 1).ToString(), Y.ToString() }, totals.Select(r => Cell(rows, r, "年度")));
             Assert.Equal("100000", Cell(rows, totals[0], "實現數"));
             Assert.Equal(new[] { "250000", "450000", "800000" }, new[] { "實現數", "保留數", "合計" }.Select(c => Cell(rows, totals[1], c)));
+            //同一分支計畫跨年度時，各年度各有小計
+            Assert.Equal(new[] { "國民健康業務 100000 100000", "癌症防治 100000 100000", "國民健康業務 250000 800000", "癌症防治 200000 500000", "婦幼健康 50000 300000" },
+                rows.Where(r => Cell(rows, r, "接受委託單位或個人名稱") == "小計").Select(r => Cell(rows, r, "科目") + " " + Cell(rows, r, "實現數") + " " + Cell(rows, r, "合計")));
             string[] first = Row(rows, "動支編號", "W115001");
             Assert.Equal("註2、附件1、附件2", Cell(rows, first, "備註"));
             Assert.Equal(AD + "/03/01," + AD + "/05/01", Cell(rows, first, "日期"));
@@ -91,11 +94,11 @@ namespace UI.tsbReports.Tests
         {
             SitePage page = SitePage.Open("FrmtsbReport02").Post("btnExport", "txtEndDate", Y + "/12/31", "ddlMoneyType", "2");
             List<string[]> rows = page.Sheet();
-            //前一年度的保留款在前，每個年度合計與科目小計各自加總
+            //前一年度的保留款在前，每個年度合計與科目小計各自加總，同一科目跨年度時各年度各有小計
             Assert.Equal(new[] { "100000", "40000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, Row(rows, "SubCatName", (Y - 1) + "年度"), c)));
             Assert.Equal(new[] { "1200000", "380000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, Row(rows, "SubCatName", Y + "年度"), c)));
-            Assert.Equal("300000", Cell(rows, Row(rows, "SubCatName", "國民健康業務"), "已撥數"));
-            Assert.Equal(new[] { "200000", "80000" }, new[] { "預算數", "已撥數" }.Select(c => Cell(rows, rows.Last(r => Cell(rows, r, "SubCatName") == "菸害防制"), c)));
+            Assert.Equal(new[] { "國民健康業務 100000 40000", "國民健康業務 1000000 300000", "菸害防制 200000 80000" },
+                rows.Where(r => Cell(rows, r, "補捐獎助計畫名稱") == "小計").Select(r => Cell(rows, r, "SubCatName") + " " + Cell(rows, r, "預算數") + " " + Cell(rows, r, "已撥數")));
             string[] unit = Row(rows, "動支編號", "S115001");
             Assert.Equal("註1", Cell(rows, unit, "備註"));
             Assert.Equal(AD + "/05/20", Cell(rows, unit, "日期"));

@@ -294,6 +294,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                     YearKind_index = plus_index;
                     YearKind_count = fun.Reset_Data(YearKind_count);
                     ProgramName = "";
+                    Series = "";
                 }
 
 

@@ -371,6 +371,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                     Need_Update_Index_T = Index;
                     Sp_Sum = Fun.Reset_Data(Sp_Sum);
                     Name = "";
+                    Code = "";
                 }
                 Level = Data.Rows[i]["SubCatLevel"].ToString();
                 Sub_Memo = Data.Rows[i]["動支編號"].ToString();
