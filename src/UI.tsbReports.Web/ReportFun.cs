@@ -56,10 +56,9 @@ namespace UI.tsbReports.Web
         public List<double> Sum_Data(List<double> Orgin, List<string> Data)
         {
             List<double> Sum_Data = new List<double>();
-            Sum_Data = Orgin;
+            Sum_Data.AddRange(Orgin);
             for (int i = 0; i <= Data.Count - 1; i++)
             {
-                Sum_Data.Add(0);
                 Sum_Data[i] = Orgin[i];
                 Sum_Data[i] += StrFun.atof(Data[i]);
             }

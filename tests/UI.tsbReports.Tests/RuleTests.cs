@@ -92,9 +92,11 @@ namespace UI.tsbReports.Tests
         {
             ReportFun fun = new ReportFun();
             List<double> sums = fun.Init_Data(new List<string> { "a", "b" });
+            List<double> start = sums;
             sums = fun.Sum_Data(sums, new List<string> { "10", "" });
+            Assert.Equal(new double[] { 0, 0 }, start);
             sums = fun.Sum_Data(sums, new List<string> { "5", "2.5" });
-            Assert.Equal(new[] { 15, 2.5 }, new[] { sums[0], sums[1] });
+            Assert.Equal(new[] { 15, 2.5 }, sums);
             List<double> copy = fun.Update_Data(sums);
             Assert.Equal(0, fun.Reset_Data(sums)[0]);
             Assert.Equal(15, copy[0]);

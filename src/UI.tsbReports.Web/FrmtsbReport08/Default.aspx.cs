@@ -41,7 +41,7 @@ namespace UI.tsbReports.Web.FrmtsbReport08
 
         private Dictionary<string, string> SearchValue
         {
-            get { return Session["SearchValue"] != null ? (Dictionary<string, string>)Session["SearchValue"] : null; }
+            get { return Session["SearchValue"] != null ? (Dictionary<string, string>)Session["SearchValue"] : new Dictionary<string, string>(); }
             set { Session["SearchValue"] = value; }
         }
 
