@@ -59,7 +59,6 @@ namespace UI.tsbReports.Web
             Sum_Data.AddRange(Orgin);
             for (int i = 0; i <= Data.Count - 1; i++)
             {
-                Sum_Data[i] = Orgin[i];
                 Sum_Data[i] += StrFun.atof(Data[i]);
             }
             return Sum_Data;
