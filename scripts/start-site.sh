@@ -10,6 +10,8 @@ FCGI_PORT=${FCGI_PORT:-9000}
 mkdir -p "$RUN"
 
 # PostgreSQL, the role tsb and the database tsbreports with the schema
+# a socket lock left by a server that was killed (its PID since taken by another process) stops the start
+pg_isready -q || rm -f /var/run/postgresql/.s.PGSQL.5432.lock
 pg_ctlcluster 15 main start 2>/dev/null || true
 for i in $(seq 1 30); do pg_isready -h 127.0.0.1 -q && break; sleep 1; done
 psql_admin() { su postgres -c "psql -qtAX -c \"$1\""; }
