@@ -224,9 +224,9 @@ namespace UI.tsbReports.Web.FrmtsbReport01
             ReportFun fun = new ReportFun();
 
             //記錄分支計畫
-            string Series = "";
-            //記錄科目
             string ProgramName = "";
+            //記錄科目
+            string SeriesName = "";
             //記錄年度列別 (因為知道撈出來的資料是用年度列別去order by)
             string YearKind = "";
 
@@ -293,18 +293,18 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                     }
                     YearKind_index = plus_index;
                     YearKind_count = fun.Reset_Data(YearKind_count);
+                    SeriesName = "";
                     ProgramName = "";
-                    Series = "";
                 }
 
 
-                if (ProgramName == "" || ProgramName != Data.Rows[i]["科目"].ToString()) //設定科目
+                if (SeriesName == "" || SeriesName != Data.Rows[i]["科目"].ToString()) //設定科目
                 {
-                    ProgramName = Data.Rows[i]["科目"].ToString();
+                    SeriesName = Data.Rows[i]["科目"].ToString();
                     row = export_dt.NewRow();
                     row["年度"] = YearKind;
                     row["接受委託單位或個人名稱"] = "小計";
-                    row["科目"] = ProgramName;
+                    row["科目"] = SeriesName;
                     export_dt.Rows.Add(row);
                     plus_index += 1;
 
@@ -317,12 +317,12 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                     Series_count = fun.Reset_Data(Series_count);
                 }
 
-                if (Series == "" || Series != Data.Rows[i]["分支計畫名稱"].ToString()) //設定分支計畫
+                if (ProgramName == "" || ProgramName != Data.Rows[i]["分支計畫名稱"].ToString()) //設定分支計畫
                 {
-                    Series = Data.Rows[i]["分支計畫名稱"].ToString();
+                    ProgramName = Data.Rows[i]["分支計畫名稱"].ToString();
                     row = export_dt.NewRow();
                     row["接受委託單位或個人名稱"] = "小計";
-                    row["科目"] = Series;
+                    row["科目"] = ProgramName;
                     export_dt.Rows.Add(row);
                     plus_index += 1;
 
@@ -527,17 +527,17 @@ namespace UI.tsbReports.Web.FrmtsbReport01
 
                 //取出附件
                 string exist_file = Data.Rows[i]["是否派員就地抽查檔案上傳附件代碼"].ToString();
-                string capital="";
+                string attach_memo="";
                 if (!string.IsNullOrEmpty(exist_file))
                 {
                     int index=file_list.FindIndex(a=> a==exist_file); //找到在附件裡的位置
                     List<string> filter_list=file_list.FindAll(a=> a==exist_file); //如果附件有重複出現的話要算出重複幾次
                     for (int j = 0; j <= filter_list.Count - 1; j++)
                     {
-                        capital = capital + "附件"+((index+1)+j).ToString();
+                        attach_memo = attach_memo + "附件"+((index+1)+j).ToString();
                         if(j!=filter_list.Count-1)
                         {
-                            capital += "、";
+                            attach_memo += "、";
                         }
                     }
                 }
@@ -545,14 +545,14 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                 //附件和備註要串聯起來
                 if (!string.IsNullOrEmpty(Data.Rows[i]["備註"].ToString()))
                 {
-                    if (!string.IsNullOrEmpty(capital))
+                    if (!string.IsNullOrEmpty(attach_memo))
                     {
-                        Data.Rows[i]["備註"] += "、" + capital;
+                        Data.Rows[i]["備註"] += "、" + attach_memo;
                     }
                 }
                 else
                 {
-                    Data.Rows[i]["備註"] += capital;
+                    Data.Rows[i]["備註"] += attach_memo;
                 }
                
             }

@@ -60,10 +60,10 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             ddltsbOutlayCode.DataSource = new OutlayCodeController().GetListByOutlayCode(DefYear, "04", false, false,3);
             ddltsbOutlayCode.DataBind();
 
-            List<ListItem> DepartNameController = new DepartNameController().GetAllList(false);
-            ddltsbBgtUnitNo.DataSource = DepartNameController;
+            List<ListItem> departList = new DepartNameController().GetAllList(false);
+            ddltsbBgtUnitNo.DataSource = departList;
             ddltsbBgtUnitNo.DataBind();
-            ddltsbMarkUnitNo.DataSource = DepartNameController;
+            ddltsbMarkUnitNo.DataSource = departList;
             ddltsbMarkUnitNo.DataBind();
 
             ddltsbPassFlag.Items.Clear();
@@ -443,28 +443,28 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                     Tmp_Row["是否派員就地抽查Y"] = Data.Rows[i]["是否派員就地抽查Y"].ToString();
                     Tmp_Row["是否派員就地抽查N"] = Data.Rows[i]["是否派員就地抽查N"].ToString();
                     //將日期的資料做轉換
-                    string[] Date = DBConvert.ToConvert<string>(Data.Rows[i]["日期"], "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    Tmp_Row["日期"] = String_Fun.inPairsString(Date, 2, "、");
+                    string[] Items = DBConvert.ToConvert<string>(Data.Rows[i]["日期"], "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    Tmp_Row["日期"] = String_Fun.inPairsString(Items, 2, "、");
                     //將傳票號碼做相關的轉換
-                    Date = DBConvert.ToConvert<string>(Data.Rows[i]["傳票號碼"], "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    Tmp_Row["傳票號碼"] = String_Fun.inPairsString(Date, 2, "、");
+                    Items = DBConvert.ToConvert<string>(Data.Rows[i]["傳票號碼"], "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    Tmp_Row["傳票號碼"] = String_Fun.inPairsString(Items, 2, "、");
                     Tmp_Row["沖轉號碼"] = Data.Rows[i]["沖轉號碼"].ToString();
                     Tmp_Row["是否派員就地抽查檔案上傳附件代碼"] = Data.Rows[i]["是否派員就地抽查檔案上傳附件代碼"].ToString();
                     //備註
                     //備註的處理(若該欄有寫任意備註的話)
                     //還需要傳日期，單位來做
                     //備註
-                    List<string> y = new List<string>();
-                    y.Add(Data.Rows[i]["是否納入受補助單位預算選否之備註"].ToString());
-                    y.Add(Data.Rows[i]["是否派員就地抽查選否之備註"].ToString());
-                    Memo = Set_Memo(y);
+                    List<string> memo_bind = new List<string>();
+                    memo_bind.Add(Data.Rows[i]["是否納入受補助單位預算選否之備註"].ToString());
+                    memo_bind.Add(Data.Rows[i]["是否派員就地抽查選否之備註"].ToString());
+                    Memo = Set_Memo(memo_bind);
                     Tmp_Row["備註"] = Get_Filter_Memo(Memo);
                     //假如計畫未完成也要有備註
-                    string Month= Data.Rows[i]["計畫未完成原因"].ToString();
-                    Tmp_Row["計畫未完成原因"] = Get_Filter_Memo(Month);
-                    if (Month != "")
+                    string Fail_memo = Data.Rows[i]["計畫未完成原因"].ToString();
+                    Tmp_Row["計畫未完成原因"] = Get_Filter_Memo(Fail_memo);
+                    if (Fail_memo != "")
                     {
-                        Memo = Memo + "," + Month;
+                        Memo = Memo + "," + Fail_memo;
                     }
                     //整個報表的備註蒐集
                     all_memo = Add_Memo(all_memo, Memo);
@@ -587,10 +587,10 @@ namespace UI.tsbReports.Web.FrmtsbReport02
 
                     int Index = file_table.FindIndex(code => code == exist_file);
                     List<string> Multi_File = file_table.FindAll(code => code == exist_file);
-                    for (int index2 = 0; index2 <= Multi_File.Count - 1; index2++)
+                    for (int j = 0; j <= Multi_File.Count - 1; j++)
                     {
-                        attach_memo += "附件" + (Index + 1 + index2).ToString();
-                        if(index2 != Multi_File.Count - 1)
+                        attach_memo += "附件" + (Index + 1 + j).ToString();
+                        if(j != Multi_File.Count - 1)
                         {
                             attach_memo += "、";
                         }
@@ -626,19 +626,19 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             List<string> NEW_MEMO = new List<string>();
             //分割成String[]
             string[] tmp_memo = memo.Split(new char[] { '、' });
-            foreach (string z in tmp_memo)
+            foreach (string item in tmp_memo)
             {
-                if (mapping_Data.ContainsKey(z))
+                if (mapping_Data.ContainsKey(item))
                 {
-                    NEW_MEMO.Add(mapping_Data[z]);
+                    NEW_MEMO.Add(mapping_Data[item]);
                 }
             }
             //無空值的備註
             int NEW_MEMO_LEN = 0;
-            foreach (string y in NEW_MEMO)
+            foreach (string item in NEW_MEMO)
             {
                 NEW_MEMO_LEN ++;
-                CHANGE_MEMO += y;
+                CHANGE_MEMO += item;
                 if (NEW_MEMO_LEN != NEW_MEMO.Count)
                 {
                     CHANGE_MEMO +="、";
@@ -679,11 +679,11 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             Dictionary<string, string> Memo_dict = new Dictionary<string, string>();
             string tmp_value = "";
             string[] Tmp_Memo = memo.Split(new char[] { ',' });
-            foreach(string i in Tmp_Memo)
+            foreach(string item in Tmp_Memo)
             {
-                if (!Memo_dict.ContainsKey(i))
+                if (!Memo_dict.ContainsKey(item))
                 {
-                    Memo_dict.Add(i, i);
+                    Memo_dict.Add(item, item);
                 }
             }
             int count = 0;
@@ -710,11 +710,11 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             //本來的備註
             //現在的備註
             string[] Now_Memo_Code = memo.Split(new char[] { ',' });
-            foreach (string i in Now_Memo_Code)
+            foreach (string item in Now_Memo_Code)
             {
-                if (!Now_Memo.ContainsKey(i))
+                if (!Now_Memo.ContainsKey(item))
                 {
-                    Now_Memo.Add(i, i);
+                    Now_Memo.Add(item, item);
                 }
             }
             return Now_Memo;
@@ -751,11 +751,11 @@ namespace UI.tsbReports.Web.FrmtsbReport02
             DataResult.Columns.Add("DataYear");
             DataResult.Columns.Add("DataDate");
             DataResult.Columns.Add("ReportName");
-            DataRow DataRow = DataResult.NewRow();
-            DataRow["DataYear"] = BaseBiz.WNumToCNum(tsbYear) + "年度";
-            DataRow["DataDate"] = "〈" + tsbYear.ToString() + "年01月01日至" + tsbYear.ToString() + "年12月31日〉";
-            DataRow["ReportName"] = "補、捐(獎)助其他政府機關或團體私人經費報告表";
-            DataResult.Rows.Add(DataRow);
+            DataRow row = DataResult.NewRow();
+            row["DataYear"] = BaseBiz.WNumToCNum(tsbYear) + "年度";
+            row["DataDate"] = "〈" + tsbYear.ToString() + "年01月01日至" + tsbYear.ToString() + "年12月31日〉";
+            row["ReportName"] = "補、捐(獎)助其他政府機關或團體私人經費報告表";
+            DataResult.Rows.Add(row);
            
 
             ShowExcelObj.ShowExcel(DataResult, "Cover.xls");
