@@ -213,9 +213,9 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                 throw ex;
             }
 
-            string ydoystr;
-            ydoystr = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
-            string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-04" + ydoystr + ".xls";
+            string timeStamp;
+            timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
+            string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-04" + timeStamp + ".xls";
 
             aExcel.OutputFilePath = fileNamefullPath;
             aExcel.SaveAsFile(fileNamefullPath, "XLS");
@@ -297,41 +297,41 @@ namespace UI.tsbReports.Web.FrmtsbReport04
             //---宣告---
             string chk_name = "";
             string city_name = "";
-            List<double> init_money = fun.Init_Data(money_list);
-            List<double> city_total = fun.Init_Data(money_list);
-            int list = -1;
-            int test_list = 0;
-            Dictionary<int, List<double>> temp = new Dictionary<int, List<double>>();
+            List<double> group_money = fun.Init_Data(money_list);
+            List<double> grand_total = fun.Init_Data(money_list);
+            int row_index = -1;
+            int group_index = 0;
+            Dictionary<int, List<double>> group_sum = new Dictionary<int, List<double>>();
             Dictionary<string, List<double>> city_money = new Dictionary<string, List<double>>();
             //-----
-            DataRow nullRow = Result.NewRow();
+            DataRow groupRow = Result.NewRow();
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
             {                
                 if (chk_name == "" || chk_name != Data.Rows[i]["plnPlanName"].ToString())
                 {
                     chk_name = Data.Rows[i]["plnPlanName"].ToString();
-                    nullRow = Result.NewRow();
-                    nullRow["機關名稱"] = "calromex";  //20201006 改為固定
-                    nullRow["計畫名稱編碼"] = Data.Rows[i]["plnPlanCode"].ToString();
-                    nullRow["計畫項目"] = Data.Rows[i]["計畫項目"].ToString();
-                    nullRow["子計畫名稱"] = "";
-                    Result.Rows.Add(nullRow);
+                    groupRow = Result.NewRow();
+                    groupRow["機關名稱"] = "calromex";  //20201006 改為固定
+                    groupRow["計畫名稱編碼"] = Data.Rows[i]["plnPlanCode"].ToString();
+                    groupRow["計畫項目"] = Data.Rows[i]["計畫項目"].ToString();
+                    groupRow["子計畫名稱"] = "";
+                    Result.Rows.Add(groupRow);
 
-                    list++;
-                    temp.Add(list, init_money);
+                    row_index++;
+                    group_sum.Add(row_index, group_money);
 
-                    if (temp.ContainsKey(test_list))
+                    if (group_sum.ContainsKey(group_index))
                     {
-                        temp[test_list] = fun.Update_Data(init_money);
+                        group_sum[group_index] = fun.Update_Data(group_money);
                     }
 
-                    test_list = list;
-                    init_money = fun.Reset_Data(init_money);
+                    group_index = row_index;
+                    group_money = fun.Reset_Data(group_money);
                 }
 
                 city_name = Data.Rows[i]["縣市別"].ToString();
-                nullRow[city_name + "預算數"] = Data.Rows[i]["經資門預算合計"].ToString();
-                nullRow[city_name + "累計執行數"] = Data.Rows[i]["截至本月累計執行數"].ToString();
+                groupRow[city_name + "預算數"] = Data.Rows[i]["經資門預算合計"].ToString();
+                groupRow[city_name + "累計執行數"] = Data.Rows[i]["截至本月累計執行數"].ToString();
 
 
                 List<string> new_data = new List<string>();
@@ -351,29 +351,29 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                     city_money[city_name] = fun.Sum_Data(sum_list, new_data);
                 }                
 
-                init_money = fun.Sum_Data(init_money, new_data);
+                group_money = fun.Sum_Data(group_money, new_data);
 
                 //計畫項目總計
-                city_total = fun.Sum_Data(city_total, new_data);
+                grand_total = fun.Sum_Data(grand_total, new_data);
             }
 
-            if (temp.Keys.Count > 0)
+            if (group_sum.Keys.Count > 0)
             {
-                temp[test_list] = init_money;
+                group_sum[group_index] = group_money;
             }
 
-            Result = Updata_AllData(Result, temp);
+            Result = Updata_AllData(Result, group_sum);
 
             //合計
             DataRow SumRow = Result.NewRow();
             SumRow["機關名稱"] = "合計";
-            SumRow["經常門"] = city_total[0];
-            SumRow["經常門小計"] = city_total[0];
-            SumRow["資本門"] = city_total[1];
-            SumRow["資本門小計"] = city_total[1];
-            SumRow["經資門總計"] = city_total[2];
-            SumRow["預算數"] = city_total[2];
-            SumRow["累計執行數"] = city_total[3];
+            SumRow["經常門"] = grand_total[0];
+            SumRow["經常門小計"] = grand_total[0];
+            SumRow["資本門"] = grand_total[1];
+            SumRow["資本門小計"] = grand_total[1];
+            SumRow["經資門總計"] = grand_total[2];
+            SumRow["預算數"] = grand_total[2];
+            SumRow["累計執行數"] = grand_total[3];
 
             Result.Rows.InsertAt(SumRow, 0);
 

@@ -114,11 +114,11 @@ namespace UI.tsbReports.Web.FrmtsbReport05
             ReportFun fun = new ReportFun();
             //---宣告---
             string chk_name = "";
-            List<double> init_money = fun.Init_Data(money_list);
-            List<double> city_total = fun.Init_Data(money_list);
-            int list = -1;
-            int test_list = 0;
-            Dictionary<int, List<double>> temp = new Dictionary<int, List<double>>();
+            List<double> group_money = fun.Init_Data(money_list);
+            List<double> grand_total = fun.Init_Data(money_list);
+            int row_index = -1;
+            int group_index = 0;
+            Dictionary<int, List<double>> group_sum = new Dictionary<int, List<double>>();
             //-----
 
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
@@ -126,21 +126,21 @@ namespace UI.tsbReports.Web.FrmtsbReport05
 
                 if (chk_name == "" || chk_name != Data.Rows[i]["受補助單位類別"].ToString())
                 {
-                    DataRow nullRow = Result.NewRow();
+                    DataRow groupRow = Result.NewRow();
                     chk_name = Data.Rows[i]["受補助單位類別"].ToString();
-                    nullRow["受補助單位"] = GetChineseNumber(Data.Rows[i]["受補助單位類別代碼"].ToString()) + "、" + Data.Rows[i]["受補助單位類別"].ToString();
-                    Result.Rows.Add(nullRow);
+                    groupRow["受補助單位"] = GetChineseNumber(Data.Rows[i]["受補助單位類別代碼"].ToString()) + "、" + Data.Rows[i]["受補助單位類別"].ToString();
+                    Result.Rows.Add(groupRow);
 
-                    list++;
-                    temp.Add(list, init_money);
+                    row_index++;
+                    group_sum.Add(row_index, group_money);
 
-                    if (temp.ContainsKey(test_list))
+                    if (group_sum.ContainsKey(group_index))
                     {
-                        temp[test_list] = fun.Update_Data(init_money);
+                        group_sum[group_index] = fun.Update_Data(group_money);
                     }
 
-                    test_list = list;
-                    init_money = fun.Reset_Data(init_money);
+                    group_index = row_index;
+                    group_money = fun.Reset_Data(group_money);
 
                 }
 
@@ -155,32 +155,32 @@ namespace UI.tsbReports.Web.FrmtsbReport05
                 dr["列支科目名稱"] = Data.Rows[i]["列支科目名稱"].ToString();
                 dr["傳票號碼"] = Data.Rows[i]["傳票號碼"].ToString();
                 dr["縣市別"] = Data.Rows[i]["縣市別"].ToString();
-                list++;
+                row_index++;
                 Result.Rows.Add(dr);
 
                 List<string> new_data = new List<string>();
                 new_data.Add(Data.Rows[i]["本季金額"].ToString());
                 new_data.Add(Data.Rows[i]["累計金額"].ToString());
 
-                init_money = fun.Sum_Data(init_money, new_data);
+                group_money = fun.Sum_Data(group_money, new_data);
 
                 //總計
-                city_total = fun.Sum_Data(city_total, new_data);
+                grand_total = fun.Sum_Data(grand_total, new_data);
 
             }
 
-            if (temp.Keys.Count > 0)
+            if (group_sum.Keys.Count > 0)
             {
-                temp[test_list] = init_money;
+                group_sum[group_index] = group_money;
             }
 
-            Result = Updata_AllData(Result, temp);
+            Result = Updata_AllData(Result, group_sum);
 
             //合計
             DataRow SumRow = Result.NewRow();
             SumRow["受補助單位"] = "合計";
-            SumRow["本季金額"] = city_total[0];
-            SumRow["累計金額"] = city_total[1];
+            SumRow["本季金額"] = grand_total[0];
+            SumRow["累計金額"] = grand_total[1];
             Result.Rows.Add(SumRow);
 
             return Result;

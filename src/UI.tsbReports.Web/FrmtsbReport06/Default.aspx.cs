@@ -107,9 +107,9 @@ namespace UI.tsbReports.Web.FrmtsbReport06
                 throw ex;
             }
 
-            string ydoystr;
-            ydoystr = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
-            string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-06" + ydoystr + ".xls";
+            string timeStamp;
+            timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
+            string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-06" + timeStamp + ".xls";
 
             aExcel.OutputFilePath = fileNamefullPath;
             aExcel.SaveAsFile(fileNamefullPath, "XLS");
@@ -171,11 +171,11 @@ namespace UI.tsbReports.Web.FrmtsbReport06
             ReportFun fun = new ReportFun();
             //---宣告---
             string chk_name = "";
-            List<double> init_money = fun.Init_Data(money_list);
-            List<double> city_total = fun.Init_Data(all_money_list);
-            int list = -1;
-            int test_list = 0;
-            Dictionary<int, List<double>> temp = new Dictionary<int, List<double>>();
+            List<double> group_money = fun.Init_Data(money_list);
+            List<double> grand_total = fun.Init_Data(all_money_list);
+            int row_index = -1;
+            int group_index = 0;
+            Dictionary<int, List<double>> group_sum = new Dictionary<int, List<double>>();
             //-----
 
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
@@ -183,27 +183,27 @@ namespace UI.tsbReports.Web.FrmtsbReport06
 
                 if (chk_name == "" || chk_name != Data.Rows[i]["工作計畫項目名稱"].ToString())
                 {
-                    DataRow nullRow = Result.NewRow();
+                    DataRow groupRow = Result.NewRow();
                     chk_name = Data.Rows[i]["工作計畫項目名稱"].ToString();
-                    nullRow["工作計畫項目名稱"] = Data.Rows[i]["工作計畫項目名稱"].ToString();
-                    nullRow["GBA值"] = Data.Rows[i]["GBA值"].ToString();
-                    nullRow["預算數"] = Data.Rows[i]["預算數"].ToString();
-                    Result.Rows.Add(nullRow);
+                    groupRow["工作計畫項目名稱"] = Data.Rows[i]["工作計畫項目名稱"].ToString();
+                    groupRow["GBA值"] = Data.Rows[i]["GBA值"].ToString();
+                    groupRow["預算數"] = Data.Rows[i]["預算數"].ToString();
+                    Result.Rows.Add(groupRow);
 
-                    list++;
-                    temp.Add(list, init_money);
+                    row_index++;
+                    group_sum.Add(row_index, group_money);
 
-                    if (temp.ContainsKey(test_list))
+                    if (group_sum.ContainsKey(group_index))
                     {
-                        temp[test_list] = fun.Update_Data(init_money);
+                        group_sum[group_index] = fun.Update_Data(group_money);
                     }
 
-                    test_list = list;
-                    init_money = fun.Reset_Data(init_money);
+                    group_index = row_index;
+                    group_money = fun.Reset_Data(group_money);
 
                     //計畫項目總計
-                    city_total[6] += StrFun.atof(Data.Rows[i]["GBA值"].ToString());
-                    city_total[7] += StrFun.atof(Data.Rows[i]["預算數"].ToString());
+                    grand_total[6] += StrFun.atof(Data.Rows[i]["GBA值"].ToString());
+                    grand_total[7] += StrFun.atof(Data.Rows[i]["預算數"].ToString());
                 }
 
 
@@ -220,7 +220,7 @@ namespace UI.tsbReports.Web.FrmtsbReport06
                 dr["截至本季累計撥款金額"] = Data.Rows[i]["截至本季累計撥款金額"].ToString();
                 dr["分攤補助機關名稱"] = Data.Rows[i]["分攤補助機關名稱"].ToString();
                 dr["傳票號碼"] = Data.Rows[i]["傳票號碼"].ToString();
-                list++;
+                row_index++;
                 Result.Rows.Add(dr);
 
                 List<string> new_data = new List<string>();
@@ -231,31 +231,31 @@ namespace UI.tsbReports.Web.FrmtsbReport06
                 new_data.Add(Data.Rows[i]["本季"].ToString());
                 new_data.Add(Data.Rows[i]["截至本季累計撥款金額"].ToString());
 
-                init_money = fun.Sum_Data(init_money, new_data);
+                group_money = fun.Sum_Data(group_money, new_data);
 
                 //計畫項目總計
-                city_total = fun.Sum_Data(city_total, new_data);
+                grand_total = fun.Sum_Data(grand_total, new_data);
 
             }
 
-            if (temp.Keys.Count > 0)
+            if (group_sum.Keys.Count > 0)
             {
-                temp[test_list] = init_money;
+                group_sum[group_index] = group_money;
             }
 
-            Result = Updata_AllData(Result, temp);
+            Result = Updata_AllData(Result, group_sum);
 
             //合計
             DataRow SumRow = Result.NewRow();
             SumRow["工作計畫項目名稱"] = "國民健康署總計";
-            SumRow["本機關補助金額"] = city_total[0];
-            SumRow["他機關補助金額"] = city_total[1];
-            SumRow["團體自付金額"] = city_total[2];
-            SumRow["合計"] = city_total[3];
-            SumRow["本季"] = city_total[4];
-            SumRow["截至本季累計撥款金額"] = city_total[5];
-            SumRow["GBA值"] = city_total[6];
-            SumRow["預算數"] = city_total[7];
+            SumRow["本機關補助金額"] = grand_total[0];
+            SumRow["他機關補助金額"] = grand_total[1];
+            SumRow["團體自付金額"] = grand_total[2];
+            SumRow["合計"] = grand_total[3];
+            SumRow["本季"] = grand_total[4];
+            SumRow["截至本季累計撥款金額"] = grand_total[5];
+            SumRow["GBA值"] = grand_total[6];
+            SumRow["預算數"] = grand_total[7];
 
             Result.Rows.InsertAt(SumRow, 0);
 
