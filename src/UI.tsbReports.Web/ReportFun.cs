@@ -53,10 +53,10 @@ namespace UI.tsbReports.Web
 
         #region 加總金額
 
-        public List<double> Sum_Data(List<double> Orgin, List<string> Data)
+        public List<double> Sum_Data(List<double> Origin, List<string> Data)
         {
             List<double> Sum_Data = new List<double>();
-            Sum_Data.AddRange(Orgin);
+            Sum_Data.AddRange(Origin);
             for (int i = 0; i <= Data.Count - 1; i++)
             {
                 Sum_Data[i] += StrFun.atof(Data[i]);

@@ -444,24 +444,24 @@ namespace UI.tsbReports.Web.FrmtsbReport01
             {
                 YearKind_Sum[YearKind_index] = YearKind_count;
             }
-            export_dt = Updata_AllData(export_dt, YearKind_Sum);
+            export_dt = Update_AllData(export_dt, YearKind_Sum);
 
             if (Series_Sum.Keys.Count > 0)
             {
                 Series_Sum[Series_index] = Series_count;
             }
-            export_dt = Updata_AllData(export_dt, Series_Sum);
+            export_dt = Update_AllData(export_dt, Series_Sum);
 
             if (Program_Sum.Keys.Count > 0)
             {
                 Program_Sum[Program_index] = Program_count;
             }
-            export_dt = Updata_AllData(export_dt, Program_Sum);
+            export_dt = Update_AllData(export_dt, Program_Sum);
             return export_dt;
         }
 
         //把算出來小計的資料更新到表格中
-        private DataTable Updata_AllData(DataTable dt, Dictionary<int, List<double>> Data)
+        private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
             DataTable now_dt = dt;
             foreach (KeyValuePair<int, List<double>> item in Data)

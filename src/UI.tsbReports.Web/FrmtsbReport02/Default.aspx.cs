@@ -513,8 +513,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                 S_Group_Sum_Money[Need_Update_Index_S] = Sub_Sum;
             }
             //修改大中類的資料表
-            Excel_Data = Updata_AllData(Excel_Data, T_Group_Sum_Money);
-            Excel_Data = Updata_AllData(Excel_Data, S_Group_Sum_Money);
+            Excel_Data = Update_AllData(Excel_Data, T_Group_Sum_Money);
+            Excel_Data = Update_AllData(Excel_Data, S_Group_Sum_Money);
             return Excel_Data;
         }
         /// <summary>
@@ -523,7 +523,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         /// <param name="dt"></param>
         /// <param name="Data"></param>
         /// <returns></returns>
-        private DataTable Updata_AllData(DataTable dt, Dictionary<int, List<double>> Data)
+        private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
             DataTable tmp_dt = dt;
             foreach (var item in Data)

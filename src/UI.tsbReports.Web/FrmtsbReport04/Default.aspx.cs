@@ -362,7 +362,7 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                 group_sum[group_index] = group_money;
             }
 
-            Result = Updata_AllData(Result, group_sum);
+            Result = Update_AllData(Result, group_sum);
 
             //合計
             DataRow SumRow = Result.NewRow();
@@ -389,7 +389,7 @@ namespace UI.tsbReports.Web.FrmtsbReport04
         /// <param name="dt"></param>
         /// <param name="Data"></param>
         /// <returns></returns>
-        private DataTable Updata_AllData(DataTable dt, Dictionary<int, List<double>> Data)
+        private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
             DataTable temp_dt = dt;
 
