@@ -193,20 +193,20 @@ namespace UI.tsbReports.Web.FrmtsbReport03
             }
             //這裡將資料一一轉換成我們需要的格式
             string plnPlanName = "";
-            double T1 = 0;
-            double T2 = 0;
-            double T3 = 0;
-            double T4 = 0;
+            double Regular_Sum = 0;
+            double Capital_Sum = 0;
+            double Budget_Sum = 0;
+            double Executed_Sum = 0;
             Dictionary<string, List<double>> Collect_city = new Dictionary<string, List<double>>();
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
             {
                 //若是跟前筆資料的計畫名稱不同，就會創新的計畫名稱
                 if (i != 0 && plnPlanName != Data.Rows[i]["plnPlanName"].ToString())
                 {
-                    T1 = 0;
-                    T2 = 0;
-                    T3 = 0;
-                    T4 = 0;
+                    Regular_Sum = 0;
+                    Capital_Sum = 0;
+                    Budget_Sum = 0;
+                    Executed_Sum = 0;
                     //新的計畫名稱就會有22個縣市
                     for (int j = 0; j <= Get_CityName().Count - 1; j++)
                     {
@@ -230,10 +230,10 @@ namespace UI.tsbReports.Web.FrmtsbReport03
                                 row["預算數資本門"] = pair.Value[1];
                                 row["預算數經資門總計"] = pair.Value[2];
                                 row["累計執行數"] = pair.Value[3];
-                                T1 += pair.Value[0];
-                                T2 += pair.Value[1];
-                                T3 += pair.Value[2];
-                                T4 += pair.Value[3];
+                                Regular_Sum += pair.Value[0];
+                                Capital_Sum += pair.Value[1];
+                                Budget_Sum += pair.Value[2];
+                                Executed_Sum += pair.Value[3];
                                 break;
                             }
                         }
@@ -242,42 +242,42 @@ namespace UI.tsbReports.Web.FrmtsbReport03
                     //最後會創一行是用來存22個縣市累計執行數的合計數
                     DataRow end_row = dt.NewRow();
                     end_row["預算數經資門總計"] = "合計";
-                    end_row["累計執行數"] = T4;
+                    end_row["累計執行數"] = Executed_Sum;
                     dt.Rows.Add(end_row);
-                    if (dt.Rows.Count > 22)
+                    if (dt.Rows.Count > Get_CityName().Count)
                     {
                         //回到最後一個計畫名稱填入總的大計
-                        dt.Rows[dt.Rows.Count - 23]["經常門"] = T1;
-                        dt.Rows[dt.Rows.Count - 23]["資本門"] = T2;
-                        dt.Rows[dt.Rows.Count - 23]["經資門總計"] = T3;
+                        dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["經常門"] = Regular_Sum;
+                        dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["資本門"] = Capital_Sum;
+                        dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["經資門總計"] = Budget_Sum;
                     }
                     //新的計畫名稱一定會有新的22縣市而所以要歸零才不會存在錯誤的資料
                     Collect_city.Clear();
-                    List<double> city1 = new List<double>();
-                    city1.Add(Data.Rows[i]["經常門預算"].ToString().atof());
-                    city1.Add(Data.Rows[i]["資本門預算"].ToString().atof());
-                    city1.Add(Data.Rows[i]["經資門預算合計"].ToString().atof());
-                    city1.Add(Data.Rows[i]["截至本月累計執行數"].ToString().atof());
-                    Collect_city.Add(Data.Rows[i]["縣市別"].ToString(), city1);
+                    List<double> city_money = new List<double>();
+                    city_money.Add(Data.Rows[i]["經常門預算"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["資本門預算"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["經資門預算合計"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["截至本月累計執行數"].ToString().atof());
+                    Collect_city.Add(Data.Rows[i]["縣市別"].ToString(), city_money);
                    
                 }
                 else
                 {
                     //若跟前筆計畫名稱時一樣的，只需存22個縣市
-                    List<double> city1 = new List<double>();
-                    city1.Add(Data.Rows[i]["經常門預算"].ToString().atof());
-                    city1.Add(Data.Rows[i]["資本門預算"].ToString().atof());
-                    city1.Add(Data.Rows[i]["經資門預算合計"].ToString().atof());
-                    city1.Add(Data.Rows[i]["截至本月累計執行數"].ToString().atof());
-                    Collect_city.Add(Data.Rows[i]["縣市別"].ToString(), city1);
+                    List<double> city_money = new List<double>();
+                    city_money.Add(Data.Rows[i]["經常門預算"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["資本門預算"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["經資門預算合計"].ToString().atof());
+                    city_money.Add(Data.Rows[i]["截至本月累計執行數"].ToString().atof());
+                    Collect_city.Add(Data.Rows[i]["縣市別"].ToString(), city_money);
                 }
                 //存下這名稱是為了到新的計畫名稱時就能用來當計畫名稱
                 plnPlanName = Data.Rows[i]["plnPlanName"].ToString();
             }
-            T1 = 0;
-            T2 = 0;
-            T3 = 0;
-            T4 = 0;
+            Regular_Sum = 0;
+            Capital_Sum = 0;
+            Budget_Sum = 0;
+            Executed_Sum = 0;
             //判斷22個縣市資料是否有大於0，大於0就會創最後一行，把22個縣市累計執行數作總和
             if (Collect_city.Count > 0)
             {
@@ -303,10 +303,10 @@ namespace UI.tsbReports.Web.FrmtsbReport03
                             row["預算數資本門"] = pair.Value[1];
                             row["預算數經資門總計"] = pair.Value[2];
                             row["累計執行數"] = pair.Value[3];
-                            T1 += pair.Value[0];
-                            T2 += pair.Value[1];
-                            T3 += pair.Value[2];
-                            T4 += pair.Value[3];
+                            Regular_Sum += pair.Value[0];
+                            Capital_Sum += pair.Value[1];
+                            Budget_Sum += pair.Value[2];
+                            Executed_Sum += pair.Value[3];
                             break;
                         }
                     }
@@ -314,14 +314,14 @@ namespace UI.tsbReports.Web.FrmtsbReport03
                 }
                 DataRow end_row = dt.NewRow();
                 end_row["預算數經資門總計"] = "合計";
-                end_row["累計執行數"] = T4;
+                end_row["累計執行數"] = Executed_Sum;
                 dt.Rows.Add(end_row);
                 //回到最後一個計畫名稱填入總的大計
-                if (dt.Rows.Count > 22)
+                if (dt.Rows.Count > Get_CityName().Count)
                 {
-                    dt.Rows[dt.Rows.Count - 23]["經常門"] = T1;
-                    dt.Rows[dt.Rows.Count - 23]["資本門"] = T2;
-                    dt.Rows[dt.Rows.Count - 23]["經資門總計"] = T3;
+                    dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["經常門"] = Regular_Sum;
+                    dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["資本門"] = Capital_Sum;
+                    dt.Rows[dt.Rows.Count - Get_CityName().Count - 1]["經資門總計"] = Budget_Sum;
                 }
             }
             return dt;
@@ -333,8 +333,8 @@ namespace UI.tsbReports.Web.FrmtsbReport03
         /// <returns>List</returns>
         private List<string> Get_CityName()
         {
-            List<string> City_Number = new List<string>() { "宜蘭縣", "新竹縣", "苗栗縣", "彰化縣", "南投縣", "雲林縣", "嘉義縣", "屏東縣", "台東縣", "花蓮縣", "澎湖縣", "基隆市", "新竹市", "嘉義市", "新北市", "台北市", "桃園市", "台中市", "台南市", "高雄市", "金門縣", "連江縣" };
-            return City_Number;
+            List<string> City_Name = new List<string>() { "宜蘭縣", "新竹縣", "苗栗縣", "彰化縣", "南投縣", "雲林縣", "嘉義縣", "屏東縣", "台東縣", "花蓮縣", "澎湖縣", "基隆市", "新竹市", "嘉義市", "新北市", "台北市", "桃園市", "台中市", "台南市", "高雄市", "金門縣", "連江縣" };
+            return City_Name;
         }
     }
 }
