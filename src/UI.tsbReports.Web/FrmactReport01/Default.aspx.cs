@@ -114,8 +114,8 @@ namespace UI.dorreTor.Web.FrmactReport01
         private DataTable GetReport_Data(int acmYear)
         {
             DataTable result;
-            actReport01 actReport01Controller = new actReport01();
-            result = actReport01Controller.SelectData(SearchValue, acmYear);
+            actReport01 dat = new actReport01();
+            result = dat.SelectData(SearchValue, acmYear);
             return result;
 
         }

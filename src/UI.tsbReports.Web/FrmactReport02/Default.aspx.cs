@@ -25,19 +25,19 @@ namespace UI.tsbReports.Web.FrmactReport02
 
         private void initCtl()
         {
-            DateTime x = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-            txtStartDate.Text = string.Format("{0}/{1:00}/01", DefYear, x.Month);
-            x = x.AddMonths(1).AddDays(-1);
-            txtEndDate.Text = string.Format("{0}/{1:00}/{2:00}", DefYear, x.Month, x.Day);
+            DateTime date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+            txtStartDate.Text = string.Format("{0}/{1:00}/01", DefYear, date.Month);
+            date = date.AddMonths(1).AddDays(-1);
+            txtEndDate.Text = string.Format("{0}/{1:00}/{2:00}", DefYear, date.Month, date.Day);
         }
 
         private DataTable loadData()
         {
             DataFunc.SetSearchValue(SearchValue, pnlSearch, "");
-            string year = SearchValue["StartDate"];
-            if (!string.IsNullOrEmpty(year)) SearchValue["StartDate"] = WebDateFun.StrToDate(SearchValue["StartDate"], WebDateFun.DateType.Common);
-            year = SearchValue["EndDate"];
-            if (!string.IsNullOrEmpty(year)) SearchValue["EndDate"] = WebDateFun.StrToDate(SearchValue["EndDate"], WebDateFun.DateType.Common);
+            string date = SearchValue["StartDate"];
+            if (!string.IsNullOrEmpty(date)) SearchValue["StartDate"] = WebDateFun.StrToDate(SearchValue["StartDate"], WebDateFun.DateType.Common);
+            date = SearchValue["EndDate"];
+            if (!string.IsNullOrEmpty(date)) SearchValue["EndDate"] = WebDateFun.StrToDate(SearchValue["EndDate"], WebDateFun.DateType.Common);
 
             actReport02 myObj = new actReport02();
             DataTable myDt = myObj.SelectData(SearchValue, DefYear);

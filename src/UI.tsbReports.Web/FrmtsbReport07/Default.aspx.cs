@@ -114,18 +114,18 @@ namespace UI.tsbReports.Web.FrmtsbReport07
             //年度
             ddltsbPlanCode.Items.Clear();
             ddltsbPlanCode.Enabled = true;
-            int? tmpSelectYear = Session["default_Year"].atoi(); ;
+            int tmpSelectYear = Session["default_Year"].atoi();
 
             IEnumerable<codPlanCodeDTO> codePlanCodeQry =
                 _codePlanCodeService.SelectAllData().Where(x => x.codCodeVer == tmpSelectYear);
 
             ddltsbPlanCode.Items.Add(new ListItem(".....", ""));
-            foreach (var dr in codePlanCodeQry)
+            foreach (var planCode in codePlanCodeQry)
             {
 
-                dr.plnPlanName = "[" + dr.plnPlanCode + "] " + dr.plnPlanName;
-                ListItem item = new ListItem(dr.plnPlanName, dr.plnPlanCode);
-                if (dr.plnLevel == 2) item.Text = "　" + item.Text;
+                planCode.plnPlanName = "[" + planCode.plnPlanCode + "] " + planCode.plnPlanName;
+                ListItem item = new ListItem(planCode.plnPlanName, planCode.plnPlanCode);
+                if (planCode.plnLevel == 2) item.Text = "　" + item.Text;
                 ddltsbPlanCode.Items.Add(item);
             }
 
@@ -145,9 +145,9 @@ namespace UI.tsbReports.Web.FrmtsbReport07
             IEnumerable<tsbCityDTO> QryCity = _tsbCityService.SelectAllData();
             ddltsbCityName.Items.Add(new ListItem(".....", ""));
             //項目
-            foreach (tsbCityDTO dr1 in QryCity)
+            foreach (tsbCityDTO city in QryCity)
             {
-                ListItem item = new ListItem(dr1.tsbCityName, dr1.tsbCityName);
+                ListItem item = new ListItem(city.tsbCityName, city.tsbCityName);
                 ddltsbCityName.Items.Add(item);
             }
 
@@ -155,9 +155,9 @@ namespace UI.tsbReports.Web.FrmtsbReport07
             IEnumerable<tsbPayeeRoleDTO> QrytsbPayeeRole = _tsbPayeeRoleService.SelectAllData();
             ddltsbPayeeRoleType.Items.Add(new ListItem(".....", ""));
             //受款人類別
-            foreach (tsbPayeeRoleDTO dr2 in QrytsbPayeeRole)
+            foreach (tsbPayeeRoleDTO payeeRole in QrytsbPayeeRole)
             {
-                ListItem item = new ListItem(dr2.tsbPayeeRoleNo + "." + dr2.tsbPayeeRoleName, dr2.tsbPayeeRoleNo);
+                ListItem item = new ListItem(payeeRole.tsbPayeeRoleNo + "." + payeeRole.tsbPayeeRoleName, payeeRole.tsbPayeeRoleNo);
                 ddltsbPayeeRoleType.Items.Add(item);
             }
         }
