@@ -113,10 +113,8 @@ namespace UI.dorreTor.Web.FrmactReport01
         /// <returns></returns>
         private DataTable GetReport_Data(int acmYear)
         {
-            DataTable result;
             actReport01 dat = new actReport01();
-            result = dat.SelectData(SearchValue, acmYear);
-            return result;
+            return dat.SelectData(SearchValue, acmYear);
 
         }
 

@@ -129,10 +129,8 @@ namespace UI.tsbReports.Web.FrmtsbReport01
         //要從DB抓出匯出的資料
         private DataTable GetReport_Data(int tsbYear, string startDate, string endDate, string passFlag)
         {
-            DataTable myNewDt;
             tsbReport01 myObj = new tsbReport01();
-            myNewDt = myObj.SelectData(SearchValue, tsbYear, startDate, endDate, passFlag);
-            return myNewDt;
+            return myObj.SelectData(SearchValue, tsbYear, startDate, endDate, passFlag);
         }
 
         //要從DB抓出備註的資料
@@ -151,8 +149,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                 DataRow row = remark_dt.NewRow();
                 for (int i = 0; i <= myNewDt.Rows.Count - 1; i++)
                 {
-                    string No = "";
-                    No = (i + 1).ToString();
+                    string No = (i + 1).ToString();
                     row["備註"] += "註" + No + "：" + myNewDt.Rows[i]["tsbMemoName"].ToString();
                     row["備註"] += "\r\n";
                     if (!memo_mapping.ContainsKey(myNewDt.Rows[i]["tsbAliasNo"].ToString()))
@@ -463,27 +460,25 @@ namespace UI.tsbReports.Web.FrmtsbReport01
         //把算出來小計的資料更新到表格中
         private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
-            DataTable now_dt = dt;
             foreach (KeyValuePair<int, List<double>> item in Data)
             {
-                now_dt.Rows[item.Key]["實現數"] = item.Value[1];
-                now_dt.Rows[item.Key]["保留數"] = item.Value[2];
-                now_dt.Rows[item.Key]["合計"] = item.Value[3];
-                now_dt.Rows[item.Key]["應付數"] = "0";
+                dt.Rows[item.Key]["實現數"] = item.Value[1];
+                dt.Rows[item.Key]["保留數"] = item.Value[2];
+                dt.Rows[item.Key]["合計"] = item.Value[3];
+                dt.Rows[item.Key]["應付數"] = "0";
             }
-            return now_dt;
+            return dt;
         }
 
         //更新要顯示的小計
         private DataRow Update_Sum_Data(DataRow row, List<double> Money_list)
         {
-            DataRow now_row = row;
-            now_row["合約金額"] = Money_list[0];
-            now_row["實現數"] = Money_list[1];
-            now_row["保留數"] = Money_list[2];
-            now_row["合計"] = Money_list[3];
-            now_row["應付數"] = "0";
-            return now_row;
+            row["合約金額"] = Money_list[0];
+            row["實現數"] = Money_list[1];
+            row["保留數"] = Money_list[2];
+            row["合計"] = Money_list[3];
+            row["應付數"] = "0";
+            return row;
         }
 
         //串聯備註
@@ -611,8 +606,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                     new_memo += "、";
                 }
             }
-            string now_memo = new_memo;
-            return now_memo;
+            return new_memo;
         }
 
         //把記錄下來的註1~註8的值 倒到Now_Memo
@@ -636,7 +630,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
             if (!string.IsNullOrEmpty(db_date))
             {
                 string[] temp = db_date.Split(new char[] { '/' });
-                use_date = (StrFun.atoi(temp[0]) - 1911).ToString() + temp[1] + temp[2] ?? "";
+                use_date = (StrFun.atoi(temp[0]) - 1911).ToString() + temp[1] + temp[2];
             }
             else
             {

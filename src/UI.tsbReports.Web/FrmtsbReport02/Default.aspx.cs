@@ -174,10 +174,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         /// <returns></returns>
         private DataTable GetReport_Data(int tsbYear, string startDate, string endDate, string passFlag,string PrePayCash)
         {
-            DataTable DataTable;
             tsbReport02 dat = new tsbReport02();
-            DataTable = dat.SelectData(SearchValue, tsbYear, startDate, endDate, passFlag,PrePayCash);
-            return DataTable;
+            return dat.SelectData(SearchValue, tsbYear, startDate, endDate, passFlag,PrePayCash);
         }
         /// <summary>
         /// 取得表尾的自由備註，假如註釋使用的話
@@ -201,8 +199,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                 //轉成想要的格式
                 for (int i = 0; i <= Memo_Data.Rows.Count - 1; i++)
                 {
-                    String tmp_no = "";
-                    tmp_no = (i + 1).ToString();
+                    String tmp_no = (i + 1).ToString();
                     Set_Row["備註"] += "註" + tmp_no + "：" + Memo_Data.Rows[i]["tsbMemoName"].ToString();
                     //利用對應表去做mapping
                     Set_Row["備註"] += "\r\n";
@@ -525,16 +522,15 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         /// <returns></returns>
         private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
-            DataTable tmp_dt = dt;
             foreach (var item in Data)
             {
-                tmp_dt.Rows[item.Key]["已撥數"] = item.Value[0];
-                tmp_dt.Rows[item.Key]["未撥數"] = item.Value[1];
-                tmp_dt.Rows[item.Key]["合計"] = item.Value[2];                
-                tmp_dt.Rows[item.Key]["預算數"] = item.Value[3];
-                tmp_dt.Rows[item.Key]["預決算比較增減數"] = item.Value[4];
+                dt.Rows[item.Key]["已撥數"] = item.Value[0];
+                dt.Rows[item.Key]["未撥數"] = item.Value[1];
+                dt.Rows[item.Key]["合計"] = item.Value[2];                
+                dt.Rows[item.Key]["預算數"] = item.Value[3];
+                dt.Rows[item.Key]["預決算比較增減數"] = item.Value[4];
             }
-            return tmp_dt;
+            return dt;
         }
         /// <summary>
         /// 修改成自已設定的數字進去
@@ -544,13 +540,12 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         /// <returns></returns>
         private DataRow Update_Sum_Data(DataRow row, List<double> Money_list)
         {
-            DataRow tmp_row = row;
-            tmp_row["已撥數"] = Money_list[0];
-            tmp_row["未撥數"] = Money_list[1];
-            tmp_row["合計"] = Money_list[2];
-            tmp_row["預算數"] = Money_list[3];
-            tmp_row["預決算比較增減數"] = Money_list[4];
-            return tmp_row;
+            row["已撥數"] = Money_list[0];
+            row["未撥數"] = Money_list[1];
+            row["合計"] = Money_list[2];
+            row["預算數"] = Money_list[3];
+            row["預決算比較增減數"] = Money_list[4];
+            return row;
             
         }
         /// <summary>

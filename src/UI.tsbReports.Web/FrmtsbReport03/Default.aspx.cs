@@ -158,10 +158,8 @@ namespace UI.tsbReports.Web.FrmtsbReport03
         /// <returns>DataTable</returns>
         private DataTable GetReport_Data(int tsbYear, int startMonth, int endMonth)
         {
-            DataTable dtbResult;
             tsbReport03 ctrl = new tsbReport03();
-            dtbResult = ctrl.SelectData(SearchValue, tsbYear, startMonth, endMonth);
-            return dtbResult;
+            return ctrl.SelectData(SearchValue, tsbYear, startMonth, endMonth);
         }
 
         /// <summary>

@@ -213,8 +213,7 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                 throw ex;
             }
 
-            string timeStamp;
-            timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
+            string timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
             string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-04" + timeStamp + ".xls";
 
             aExcel.OutputFilePath = fileNamefullPath;
@@ -232,13 +231,8 @@ namespace UI.tsbReports.Web.FrmtsbReport04
         /// <returns></returns>
         private DataTable GetReport_Data(int tsbYear, int startMonth, int endMonth)
         {
-            DataTable Result;
-
             tsbReport04 rpt04 = new tsbReport04();
-            Result = rpt04.SelectData(SearchValue, tsbYear, startMonth,endMonth);
-
-          
-            return Result;
+            return rpt04.SelectData(SearchValue, tsbYear, startMonth,endMonth);
         }
 
 
@@ -254,8 +248,6 @@ namespace UI.tsbReports.Web.FrmtsbReport04
             Result.Columns.Add(remarkColumn);
 
             DataRow RemarkRow = Result.NewRow();
-
-            RemarkRow = Result.NewRow();
             RemarkRow["備註"] = "";
             Result.Rows.Add(RemarkRow);
 
@@ -391,20 +383,18 @@ namespace UI.tsbReports.Web.FrmtsbReport04
         /// <returns></returns>
         private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
-            DataTable temp_dt = dt;
-
             foreach (var item in Data)
             {
-                temp_dt.Rows[item.Key]["經常門"] = item.Value[0];
-                temp_dt.Rows[item.Key]["經常門小計"] = item.Value[0];
-                temp_dt.Rows[item.Key]["資本門"] = item.Value[1];
-                temp_dt.Rows[item.Key]["資本門小計"] = item.Value[1];
-                temp_dt.Rows[item.Key]["經資門總計"] = item.Value[2];
-                temp_dt.Rows[item.Key]["預算數"] = item.Value[2];
-                temp_dt.Rows[item.Key]["累計執行數"] = item.Value[3];
+                dt.Rows[item.Key]["經常門"] = item.Value[0];
+                dt.Rows[item.Key]["經常門小計"] = item.Value[0];
+                dt.Rows[item.Key]["資本門"] = item.Value[1];
+                dt.Rows[item.Key]["資本門小計"] = item.Value[1];
+                dt.Rows[item.Key]["經資門總計"] = item.Value[2];
+                dt.Rows[item.Key]["預算數"] = item.Value[2];
+                dt.Rows[item.Key]["累計執行數"] = item.Value[3];
             }
 
-            return temp_dt;
+            return dt;
         }
 
         #endregion
@@ -432,15 +422,13 @@ namespace UI.tsbReports.Web.FrmtsbReport04
         /// <returns></returns>
         private DataTable Update_City_Data(DataTable dt, int index, Dictionary<string, List<double>> city_money)
         {
-            DataTable temp_dt = dt;
-
             foreach (var item in city_money)
             {
                 dt.Rows[index][item.Key + "預算數"] = item.Value[2];
                 dt.Rows[index][item.Key + "累計執行數"] = item.Value[3];
             }
 
-            return temp_dt;
+            return dt;
         }
     }
 }

@@ -192,7 +192,7 @@ namespace UI.tsbReports.Web.FrmtsbReport05
             if (!string.IsNullOrEmpty(db_date))
             {
                 string[] date = db_date.Split(new char[] { '/' });
-                Result = (StrFun.atoi(date[0])-1911).ToString() +date[1] + date[2] + "" ;
+                Result = (StrFun.atoi(date[0])-1911).ToString() +date[1] + date[2];
             }
             else
             {
@@ -210,15 +210,13 @@ namespace UI.tsbReports.Web.FrmtsbReport05
         /// <returns></returns>
         private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
-            DataTable temp_dt = dt;
-
             foreach (var item in Data)
             {
-                temp_dt.Rows[item.Key]["本季金額"] = item.Value[0];
-                temp_dt.Rows[item.Key]["累計金額"] =  item.Value[1];
+                dt.Rows[item.Key]["本季金額"] = item.Value[0];
+                dt.Rows[item.Key]["累計金額"] =  item.Value[1];
             }
 
-            return temp_dt;
+            return dt;
         }
 
         private string GetChineseNumber(string number)

@@ -107,8 +107,7 @@ namespace UI.tsbReports.Web.FrmtsbReport06
                 throw ex;
             }
 
-            string timeStamp;
-            timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
+            string timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssfffffff");
             string fileNamefullPath = aExcel.OutputFilePath + aExcel.OutputFileName + "-06" + timeStamp + ".xls";
 
             aExcel.OutputFilePath = fileNamefullPath;
@@ -125,13 +124,8 @@ namespace UI.tsbReports.Web.FrmtsbReport06
         /// <returns></returns>
         private DataTable GetReport_Data(int tsbYear, int startMonth, int endMonth)
         {
-            DataTable Result;
-
             tsbReport06 rpt06 = new tsbReport06();
-            Result = rpt06.SelectData(SearchValue, tsbYear, startMonth, endMonth);
-
- 
-            return Result;
+            return rpt06.SelectData(SearchValue, tsbYear, startMonth, endMonth);
         }
 
         /// <summary>
@@ -270,19 +264,17 @@ namespace UI.tsbReports.Web.FrmtsbReport06
         /// <returns></returns>
         private DataTable Update_AllData(DataTable dt, Dictionary<int, List<double>> Data)
         {
-            DataTable temp_dt = dt;
-
             foreach (var item in Data)
             {
-                temp_dt.Rows[item.Key]["本機關補助金額"] = item.Value[0];
-                temp_dt.Rows[item.Key]["他機關補助金額"] = item.Value[1];
-                temp_dt.Rows[item.Key]["團體自付金額"] = item.Value[2];
-                temp_dt.Rows[item.Key]["合計"] = item.Value[3];
-                temp_dt.Rows[item.Key]["本季"] = item.Value[4];
-                temp_dt.Rows[item.Key]["截至本季累計撥款金額"] = item.Value[5];
+                dt.Rows[item.Key]["本機關補助金額"] = item.Value[0];
+                dt.Rows[item.Key]["他機關補助金額"] = item.Value[1];
+                dt.Rows[item.Key]["團體自付金額"] = item.Value[2];
+                dt.Rows[item.Key]["合計"] = item.Value[3];
+                dt.Rows[item.Key]["本季"] = item.Value[4];
+                dt.Rows[item.Key]["截至本季累計撥款金額"] = item.Value[5];
             }
 
-            return temp_dt;
+            return dt;
         }
 
 

@@ -240,11 +240,8 @@ namespace UI.tsbReports.Web.FrmtsbReport07
 
         private DataTable GetReport_Data(int tsbYear, int startMonth, int endMonth)
         {
-            DataTable DT;
-
             tsbReport07 dat = new tsbReport07();
-            DT = dat.SelectData(base.SearchValue, tsbYear, startMonth, endMonth);
-            return DT;
+            return dat.SelectData(base.SearchValue, tsbYear, startMonth, endMonth);
         }
 
         #region 匯出EXCEL

@@ -254,11 +254,8 @@ namespace UI.tsbReports.Web.FrmtsbReport08
 
         private DataTable GetReport_Data(int tsbYear, int startMonth, int endMonth)
         {
-            DataTable DT;
-
             tsbReport08 dat = new tsbReport08();
-            DT = dat.SelectData(SearchValue, tsbYear, startMonth, endMonth);
-            return DT;
+            return dat.SelectData(SearchValue, tsbYear, startMonth, endMonth);
         }
 
         #region 匯出EXCEL
