@@ -13,7 +13,7 @@ namespace UI.tsbReports.Tests
     /// 每個頁面的工作，經由執行中的網站 (scripts/test.sh 啟動)
     /// </summary>
     [Collection("database")]
-    public class JobTests
+    public class PageTests
     {
         private static readonly int Y = Database.Year;
         private static readonly int AD = Y + 1911;
